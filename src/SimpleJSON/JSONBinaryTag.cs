@@ -1,0 +1,17 @@
+using System;
+namespace SimpleJSON
+{
+    /// <summary>
+    /// Explicit values fix each tag's number, so reordering members keeps them.
+    /// </summary>
+    public enum JSONBinaryTag
+    {
+        Array = 1,
+        Class = 2,
+        Value = 3,
+        IntValue = 4,
+        DoubleValue = 5,
+        BoolValue = 6,
+        FloatValue = 7,
+    }
+}
