@@ -12,6 +12,7 @@ public class AirTrafficController : Singleton<AirTrafficController> {
 	public int currentIndex;
 	public FlyCamera flyCamera;
 	public OrbitCamera orbitCamera;
+	public FlightLog flightLog;
 	/// <summary>
 	/// Null when the index is at or past the end, e.g. right after ClearExisting empties the list.
 	/// </summary>
@@ -129,6 +130,7 @@ public class AirTrafficController : Singleton<AirTrafficController> {
 		if (currentController != null) {
 			flyCamera.controller = currentController;
 			orbitCamera.cameraSubject = currentController.transform;
+			flightLog.controller = currentController;
 		}
 	}
 	

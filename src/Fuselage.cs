@@ -33,7 +33,7 @@ public class Fuselage : PlaneComponent {
 	
 	public override void ToJSON (ref JSONClass json) {
 		var joint = new JSONClass();
-		joint.Add ("type", new JSONData("cylinder"));
+		joint.Add ("type", new JSONData(type == FuselageType.Box ? "box" : "cylinder"));
 		joint.Add ("radius", new JSONData(radius));
 		joint.Add ("length", new JSONData(length));
 		joint.Add ("width", new JSONData(width));

@@ -144,6 +144,14 @@ public class PlaneCreator : Singleton<PlaneCreator> {
 
         if (node["type"].ToString().Replace("\"", string.Empty) == "box") {
 
+            go = CreateCommon(plane, parent, node, fuselagePlanePrefab);
+            Fuselage fuselage = go.GetComponent<Fuselage>();
+            fuselage.type = Fuselage.FuselageType.Box;
+            fuselage.width = node["width"].AsFloat;
+            fuselage.height = node["height"].AsFloat;
+            fuselage.length = node["length"].AsFloat;
+            fuselage.RebuildMesh();
+
         } else if (node["type"].ToString().Replace("\"", string.Empty) == "cylinder") {
 
             go = CreateCommon(plane, parent, node, fuselagePrefab);
