@@ -123,7 +123,7 @@ public static class Scenes
         gear.wheel = Child("Wheel", gear.gameObject).AddComponent<WheelCollider>();
         gear.supportRoot = Child("Support", gear.gameObject);
 
-        var trailPrefab = Child("Trail", prefabs);
+        var trailPrefab = Child("Trail Prefab", prefabs);
         trailPrefab.AddComponent<Trail>();
 
         var mainCamera = Child("Main Camera", null, 0f, 5f, -20f);

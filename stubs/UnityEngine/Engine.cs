@@ -59,6 +59,11 @@ namespace UnityEngine
         /// <summary>Clears the scene, the registered levels and the saved preferences, for tests.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear();
             pendingDestroy.Clear();
             levels.Clear();
