@@ -5,7 +5,7 @@ public class ParametricCylinder : MonoBehaviour
 {
     public float _radius = 0.5f;
     public float _height = 1f;
-    public int segments = 12;
+    private const int segments = 12;
     public Vector3[] vertices = new Vector3[0];
 
     public void ShowMesh()

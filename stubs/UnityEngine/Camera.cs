@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
+        private const float fieldOfView = 60f;
 
         /// <summary>The first active camera.</summary>
         public static Camera main

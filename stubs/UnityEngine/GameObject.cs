@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine.GameObject): components, activity, layer and SendMessage.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;

@@ -10,7 +10,7 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public bool useGravity = true;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
+        private Vector3 angularVelocity;
         /// <summary>Local, from the transform's position and rotation.</summary>
         public Vector3 centerOfMass;
         public Vector3 inertiaTensor = Vector3.one;
