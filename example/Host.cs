@@ -3,19 +3,21 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
 public class Host
 {
     private readonly TextWriter output;
+    private readonly GamepadInput.GamepadState pad = new GamepadInput.GamepadState();
 
     /// <summary>Clears the engine and builds the main scene, or with playback the playback scene.</summary>
     public Host(TextWriter output, bool playback = false)
     {
         this.output = output;
         Engine.Reset();
-        GamepadInput.GamePad.SetState(GamepadInput.GamePad.Index.One, null);
+        GamepadInput.GamePad.SetState(GamepadInput.GamePad.Index.One, pad);
         if (playback)
         {
             Scenes.BuildPlayback();
@@ -57,6 +59,7 @@ public class Host
             for (int i = 0; i < frames; i++)
             {
                 Engine.Frame();
+                ClearClicks();
             }
         }
         else if (words[0] == "mouse" && words.Length == 3 && Number(words[1], out x) && Number(words[2], out y))
@@ -85,6 +88,10 @@ public class Host
             }
             target.SendMessage(words[2], argument);
             Engine.FlushDestroys();
+        }
+        else if (words[0] == "pad" && words.Length > 2)
+        {
+            SetPad(words);
         }
         else if (words[0] == "print" && words.Length == 1)
         {
@@ -120,6 +127,43 @@ public class Host
         }
     }
 
+    /// <summary>One field of pad One's state: a number, true or false, or two numbers for a stick.</summary>
+    private void SetPad(string[] words)
+    {
+        FieldInfo field = typeof(GamepadInput.GamepadState).GetField(words[1]);
+        float x, y;
+        bool flag;
+        if (field == null)
+        {
+            output.WriteLine("unknown pad field: " + words[1]);
+        }
+        else if (field.FieldType == typeof(float) && words.Length == 3 && Number(words[2], out x))
+        {
+            field.SetValue(pad, x);
+        }
+        else if (field.FieldType == typeof(bool) && words.Length == 3 && bool.TryParse(words[2], out flag))
+        {
+            field.SetValue(pad, flag);
+        }
+        else if (field.FieldType == typeof(Vector2) && words.Length == 4 && Number(words[2], out x) && Number(words[3], out y))
+        {
+            field.SetValue(pad, new Vector2(x, y));
+        }
+        else
+        {
+            output.WriteLine("bad value for pad " + words[1] + ": " + string.Join(" ", words.Skip(2)));
+        }
+    }
+
+    /// <summary>The plug-in reports a click on the frame the button is pressed only.</summary>
+    private void ClearClicks()
+    {
+        foreach (FieldInfo field in typeof(GamepadInput.GamepadState).GetFields().Where(f => f.Name.EndsWith("Clicked")))
+        {
+            field.SetValue(pad, false);
+        }
+    }
+
     private void Print()
     {
         var playback = Object.FindObjectOfType(typeof(FlightLogPlayback)) as FlightLogPlayback;
@@ -151,6 +195,10 @@ public class Host
             output.WriteLine("plane {0}{1}{2}{3} at {4} moving {5} turned {6}, {7} parts", plane.name,
                 plane == atc.currentController ? " (selected)" : string.Empty, plane.attachedTo != null ? " (carried)" : string.Empty,
                 atc.dumbControllers.Contains(plane) ? " (debris)" : string.Empty, t.position, plane.velocity, t.eulerAngles, plane.components.Count);
+            if (plane.landingGear.Count > 0)
+            {
+                output.WriteLine("  brakes {0}", string.Join(" ", plane.landingGear.Where(g => g != null).Select(g => g.wheel.brakeTorque).Distinct()));
+            }
         }
 
         Camera camera = Camera.main;

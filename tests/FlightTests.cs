@@ -44,8 +44,25 @@ public class FlightTests : GameTest
         PlaneController plane = Fly("trainer");
         Run("frames 1 Space");
         Assert.Equal(2000f, plane.landingGear[0].wheel.brakeTorque);
+        Assert.Contains("brakes 2000", Print());
         Run("frames 1");
         Assert.Equal(0f, plane.landingGear[0].wheel.brakeTorque);
+    }
+
+    [Fact]
+    public void PadDrivesThrottleStickDebugLinesAndOrbitCamera()
+    {
+        PlaneController plane = Fly("trainer");
+        Run("pad RightTrigger 1", "pad LeftStickAxis 1 1", "pad UpClicked true", "frames 10");
+        Assert.Equal(0.1f, plane.currentThrottle, 3);
+        Assert.Equal(356f, plane.tailElevator[0].transform.localEulerAngles.x, 1);
+        Assert.Equal(356f, plane.leftAileron[0].transform.localEulerAngles.x, 1);
+        Assert.Equal(4f, plane.rightAileron[0].transform.localEulerAngles.x, 1);
+        Assert.Contains("debug lines: 0", Print());
+        Run("frames 1 C", "frames 30");
+        float yaw = Camera.main.transform.eulerAngles.y;
+        Run("pad rightStickAxis 1 0", "frames 5");
+        Assert.InRange((Camera.main.transform.eulerAngles.y - yaw + 360f) % 360f, 30f, 180f);
     }
 
     [Fact]
