@@ -22,10 +22,10 @@ namespace GamepadInput
             return states.TryGetValue(controlIndex, out state) ? state : new GamepadState();
         }
 
-        /// <summary>Host side: what the pad reports from now on; null for nothing pressed.</summary>
+        /// <summary>Host side: what the pad reports from now on.</summary>
         public static void SetState(Index controlIndex, GamepadState state)
         {
-            states[controlIndex] = state ?? new GamepadState();
+            states[controlIndex] = state;
         }
     }
 }
