@@ -6,6 +6,8 @@ public class PlaneController : MonoBehaviour {
 
     // if connected to another controller
     public PlaneController attachedTo;
+    // the attachment it was spawned at
+    public Attachment attachment;
     public List<PlaneController> attachedControllers = new List<PlaneController>();
 
     // containers for plane components
@@ -366,9 +368,8 @@ public class PlaneController : MonoBehaviour {
         // motionalize the parts
         for (int i = 0; i < attachedControllers.Count; i++) {
             // Carried craft are re-pinned to their attachment pose every physics step.
-            // attachedControllers[i] is paired with attachments[i] by index.
-            attachedControllers[i].transform.localPosition = attachments[i].position;
-            attachedControllers[i].transform.localRotation = attachments[i].rotation;
+            attachedControllers[i].transform.localPosition = attachedControllers[i].attachment.position;
+            attachedControllers[i].transform.localRotation = attachedControllers[i].attachment.rotation;
         }
 
         // Recomputed every step because parts and carried craft can be removed at any time.
@@ -573,10 +574,7 @@ public class PlaneController : MonoBehaviour {
         bool ret = false;
 
         int num = attachedControllers.Count;
-        for (int i = 0; i < num; i++) {
-
-            // just release the first one for now
-            index = 0;
+        for (int i = 0; i < num && !ret; i++) {
 
             if (attachedControllers.Count > index) {
 
@@ -669,6 +667,7 @@ public class PlaneController : MonoBehaviour {
                 combinedComponents.AddRange(controller.components);
 
                 controller.attachedTo = this;
+                controller.attachment = attachment;
 
             }
 

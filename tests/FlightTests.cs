@@ -91,18 +91,20 @@ public class FlightTests : GameTest
     {
         PlaneController carrier = Fly("carrier");
         Assert.Equal(3, Atc.controllers.Count);
-        PlaneController drone = Atc.controllers[1];
+        PlaneController drone = Atc.controllers[1], other = Atc.controllers[2];
         Assert.Same(carrier, drone.attachedTo);
-        Run("frames 1 Tab", "frames 1 LeftShift");
+        Run("frames 1 Tab", "frames 1 LeftShift", "frames 1");
         Assert.Null(drone.attachedTo);
         Assert.NotNull(drone.rigidbody);
-        Assert.Empty(carrier.attachedControllers);
-        Run("frames 1 Tab", "frames 1", "frames 1 Tab", "frames 1 P");
+        Assert.Same(other, Assert.Single(carrier.attachedControllers));
+        Assert.Equal(6f, other.transform.localPosition.x);
+        Run("frames 1 Tab", "frames 1", "frames 1 Tab", "frames 1 P", "frames 1");
         Assert.Same(carrier, Atc.currentController);
-        Assert.Single(carrier.attachedControllers);
-        Run("frames 1 Alpha1");
-        Assert.Empty(carrier.attachedControllers);
-        Run("frames 1 P", "frames 1 Alpha2");
+        Assert.Equal(2, carrier.attachedControllers.Count);
+        Assert.Equal(-6f, carrier.attachedControllers[1].transform.localPosition.x);
+        Run("frames 1 Alpha2");
+        Assert.Same(other, Assert.Single(carrier.attachedControllers));
+        Run("frames 1", "frames 1 Alpha1");
         Assert.Empty(carrier.attachedControllers);
     }
 
