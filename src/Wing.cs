@@ -212,7 +212,8 @@ public class Wing : PlaneComponent {
 	}
 
 	private void CalculateParasiticDrag() {
-		float Cd = dragCoefficient + inducedDragCoefficient;
+		// dragCoefficient already holds the induced part, which inducedDrag counts.
+		float Cd = dragCoefficient - inducedDragCoefficient;
 		float rho = airDensity;
 		float V = (-Singleton<Environment>.Instance.windVelocity + localVelocity).magnitude;
 		float S = planformArea;

@@ -76,6 +76,18 @@ public class FlightTests : GameTest
     }
 
     [Fact]
+    public void WingDragCountsTheInducedPartOnce()
+    {
+        PlaneController plane = Fly("trainer");
+        Run("frames 30 W");
+        Wing wing = plane.components.OfType<Wing>().First();
+        Assert.NotEqual(0f, wing.inducedDrag);
+        float pressure = 0.5f * wing.airDensity * wing.localVelocity.sqrMagnitude * wing.planformArea;
+        Assert.Equal(pressure * 0.02f, wing.parasiticDrag, 1);
+        Assert.Equal(wing.parasiticDrag + wing.inducedDrag, wing.drag.z);
+    }
+
+    [Fact]
     public void F2TogglesTheDebugLines()
     {
         Fly("trainer");
