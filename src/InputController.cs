@@ -44,7 +44,7 @@ public class InputController : Singleton<InputController> {
 			AirTrafficController.Instance.currentController.SpawnAttachment(0);
 	}
 	
-	private void FixedUpdate () {
+	private void LateUpdate () {
 		if (Input.GetMouseButtonUp(0)) {
 			var mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit;
