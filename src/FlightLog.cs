@@ -21,6 +21,12 @@ public class FlightLog : MonoBehaviour {
 		}
 	}
 	
+	private void OnDestroy () {
+		if (writer != null) {
+			writer.Close ();
+		}
+	}
+	
 	private void Update () {
 		if (controller != null) {
 			

@@ -18,6 +18,7 @@ public class FlightLogPlayback : MonoBehaviour {
 		if (reader == null) {
 			reader = new StreamReader("log.txt");
 			playbackLines = reader.ReadToEnd().Split(';');
+			reader.Close();
 			// The trailing ';' leaves an empty last piece, hence Length - 1. E.g. "a;b;" splits
 			// into 3 pieces, giving 2 points.
 			playbackCount = playbackLines.Length - 1;

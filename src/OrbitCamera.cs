@@ -52,6 +52,11 @@ public class OrbitCamera : MonoBehaviour
 		// 0) built in Update.
 		x = angles.y;
 		y = angles.x;
+		// Euler x is reported from 0 to 360, so a slight upward pitch such as 350 becomes -10.
+		if (y > 180)
+		{
+			y -= 360;
+		}
 		
 		// The 50 set below is above the default maxFollowDistance of 10, so the first Update
 		// clamps it to 10.

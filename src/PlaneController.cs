@@ -271,7 +271,7 @@ public class PlaneController : MonoBehaviour {
         }
         currentYaw = Mathf.Clamp(currentYaw + deltaYaw, -maxYaw, maxYaw);
 
-        if (currentYaw != 0.0f) {
+        if (currentYaw != 0.0f || deltaYaw != 0.0f) {
             for (int i = 0; i < rudder.Count; i++) {
 
                 if (rudder[i] != null) {
@@ -317,7 +317,7 @@ public class PlaneController : MonoBehaviour {
         }
         currentRoll = Mathf.Clamp(currentRoll + deltaRoll, -maxRoll, maxRoll);
 
-        if (currentRoll != 0.0f) {
+        if (currentRoll != 0.0f || deltaRoll != 0.0f) {
             for (int i = 0; i < leftAileron.Count; i++) {
 
                 if (leftAileron[i] != null) {

@@ -95,7 +95,7 @@ public class Wing : PlaneComponent {
 		extents = new Vector3(width, height, depth + aileron.depth);
 
 		// Center of lift is a quarter of the way from the leading edge toward the trailing edge.
-		centerOfLift = leadingEdge.localPosition + ((trailingEdge.position - leadingEdge.position) * 0.25f);
+		centerOfLift = transform.InverseTransformPoint(leadingEdge.position + ((trailingEdge.position - leadingEdge.position) * 0.25f));
 		base.RebuildMesh();
 	}
 
