@@ -32,16 +32,16 @@ public class Fuselage : PlaneComponent {
 	}
 	
 	public override void ToJSON (ref JSONClass json) {
-		var joint = new JSONClass();
-		joint.Add ("type", new JSONData(type == FuselageType.Box ? "box" : "cylinder"));
-		joint.Add ("radius", new JSONData(radius));
-		joint.Add ("length", new JSONData(length));
-		joint.Add ("width", new JSONData(width));
-		joint.Add ("height", new JSONData(height));
-		base.ToJSON (ref joint);
+		var fuselageJSON = new JSONClass();
+		fuselageJSON.Add ("type", new JSONData(type == FuselageType.Box ? "box" : "cylinder"));
+		fuselageJSON.Add ("radius", new JSONData(radius));
+		fuselageJSON.Add ("length", new JSONData(length));
+		fuselageJSON.Add ("width", new JSONData(width));
+		fuselageJSON.Add ("height", new JSONData(height));
+		base.ToJSON (ref fuselageJSON);
 		
 		// The key joins the part kind with the object name.
 		string key = "fuselage " + this.name;
-		json.Add(key, joint);
+		json.Add(key, fuselageJSON);
 	}
 }

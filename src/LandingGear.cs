@@ -7,12 +7,12 @@ public class LandingGear : PlaneComponent {
 	public float height;
 	
 	public override void ToJSON (ref JSONClass json) {
-		var joint = new JSONClass();
-		joint.Add ("height", new JSONData(height));
-		base.ToJSON (ref joint);
+		var gearJSON = new JSONClass();
+		gearJSON.Add ("height", new JSONData(height));
+		base.ToJSON (ref gearJSON);
 		
 		string key = "landingGear " + this.name;
-		json.Add(key, joint);
+		json.Add(key, gearJSON);
 	}
 	
 	public override void Start () {

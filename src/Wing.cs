@@ -164,18 +164,18 @@ public class Wing : PlaneComponent {
 	}
 
 	private void CalculateLift() {
-		float gymnasticAngleOfAttack = Mathf.Abs(angleOfAttack);
+		float effectiveAngleOfAttack = Mathf.Abs(angleOfAttack);
 		// Past 18 degrees lift falls back linearly, 22 becomes 14; above 25 it is divided by 5, 30
 		// becomes 6.
-		if (gymnasticAngleOfAttack > 18.0f && gymnasticAngleOfAttack < 25.0f) {
-			gymnasticAngleOfAttack = 18.0f - (gymnasticAngleOfAttack - 18.0f);
-		} else if (gymnasticAngleOfAttack > 25.0f) {
-			gymnasticAngleOfAttack /= 5.0f;
+		if (effectiveAngleOfAttack > 18.0f && effectiveAngleOfAttack < 25.0f) {
+			effectiveAngleOfAttack = 18.0f - (effectiveAngleOfAttack - 18.0f);
+		} else if (effectiveAngleOfAttack > 25.0f) {
+			effectiveAngleOfAttack /= 5.0f;
 		}
 		// The sign is restored so negative angles give downward lift.
-		gymnasticAngleOfAttack *= Mathf.Sign(angleOfAttack);
+		effectiveAngleOfAttack *= Mathf.Sign(angleOfAttack);
 		// About 18 degrees is where a Cl-alpha graph's slope dramatically decreases with stall.
-		liftCoefficient = 0.10966227f * gymnasticAngleOfAttack;
+		liftCoefficient = 0.10966227f * effectiveAngleOfAttack;
 		// Dynamic pressure uses the airflow relative to the wind, times area and coefficient.
 		float liftMag = 0.5f * airDensity * Mathf.Pow((-Singleton<Environment>.Instance.windVelocity + localVelocity).magnitude, 2.0f) * planformArea * liftCoefficient;
 		lift = (new Vector3(0.0f, liftMag, 0.0f));
