@@ -48,8 +48,8 @@ public class OrbitCamera : MonoBehaviour
 	void Start () 
 	{		
 		Vector3 angles = transform.eulerAngles;
-		// x holds yaw (euler y) and y holds pitch (euler x), matching the Quaternion.Euler(y, x1,
-		// 0) built in Update.
+		// x holds yaw (euler y) and y holds pitch (euler x), matching the Quaternion.Euler(y, x, 0)
+		// built in Update.
 		x = angles.y;
 		y = angles.x;
 		// Euler x is reported from 0 to 360, so a slight upward pitch such as 350 becomes -10.
@@ -83,8 +83,6 @@ public class OrbitCamera : MonoBehaviour
 		
 		if(cameraSubject != null)
 		{
-			float x1 = x;
-			
 			//Handle mouse wheel steps (this affects the number of pixels, in order to simulate stepped behaviour)
 			float zoomDelta = -Input.GetAxis("Mouse ScrollWheel")*zoomSpeed;
 			
@@ -94,9 +92,7 @@ public class OrbitCamera : MonoBehaviour
 			//Zoom in/out
 			currentFollowDistance = Mathf.Clamp(currentFollowDistance + zoomDelta, minFollowDistance, maxFollowDistance);
 
-			//Grab some important references
-			OrbitCameraSubject subjectScript = cameraSubject.GetComponent<OrbitCameraSubject>();
-            Quaternion rotation = Quaternion.Euler(y, x1, 0);
+            Quaternion rotation = Quaternion.Euler(y, x, 0);
 			
 			// The factor is a fraction of the remaining angle, not a duration: at 60 fps it closes
 			// about 17% of the gap each frame.

@@ -144,7 +144,6 @@ public class PlaneComponent : MonoBehaviour
     {
         if (physicalObj != null && physicalObj.collider)
         {
-            Vector3 scale = transform.rotation * extents;
             // Box moment of inertia, m/12 * (b² + c²), with extents taken as side lengths. Mass 12
             // with y = 1 and z = 2 gives inertia.x = 5.
             inertia.x = 1.0f / 12.0f * mass * (Mathf.Pow(extents.y, 2) + Mathf.Pow(extents.z, 2));
@@ -298,8 +297,7 @@ public class PlaneComponent : MonoBehaviour
     //
     private void ApplyWeight(Rigidbody rb)
     {
-        Vector3 force = weight;
-        ApplyForce(rb, force);
+        ApplyForce(rb, weight);
     }
 
     //

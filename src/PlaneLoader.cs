@@ -112,8 +112,7 @@ public class PlaneLoader : Singleton<PlaneLoader> {
 
     public string GetSelection() {
 
-        string str = planes[list.currentSelection];
-        return str;
+        return planes[list.currentSelection];
 
     }
 
@@ -156,7 +155,7 @@ public class PlaneLoader : Singleton<PlaneLoader> {
         // label shows the maximum rounded to a whole number.
         Environment.Instance.windMinSpeed = windSlider.value * 40.0f;
         Environment.Instance.windMaxSpeed = windSlider.value * 50.0f;
-        windLabel.text = "" + string.Format("{0:0}", Environment.Instance.windMaxSpeed);
+        windLabel.text = string.Format("{0:0}", Environment.Instance.windMaxSpeed);
 
     }
 

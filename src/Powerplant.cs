@@ -17,9 +17,9 @@ public class Powerplant : PlaneComponent
     public GameObject thrustRendererPrefab;
     LineRenderer thrustRenderer;
 
-    public float radius = new float();
-    public float length = new float();
-    public float propSize = new float();
+    public float radius;
+    public float length;
+    public float propSize;
 
     public override void ToJSON(ref SimpleJSON.JSONClass json)
     {

@@ -23,7 +23,6 @@ public class ScrollList : MonoBehaviour {
 		// Display the options from top to bottom.
 		for (int i = 0; i < options.Length; ++i) {
 			int optionIndex = i + scrollOffset;
-			string text = string.Empty;
 			if (optionIndex < optionsText.Length) {
 				options[i].label.text = string.Format("{0}. {1}", optionIndex + 1, optionsText[optionIndex]);
 			} else {
