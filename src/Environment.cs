@@ -62,10 +62,9 @@ public class Environment : Singleton<Environment> {
 			}
 			
 			float desiredTime = isGusting ? windGustDuration : desiredWindUpdateTime;
-			// The turn allowed per frame grows with the elapsed share of the interval
-			// (0.0174532925 converts degrees to radians). E.g. 40° still apart at half time allows
-			// up to 20° this frame.
-			currentWindDirection = Vector3.RotateTowards(currentWindDirection, desiredWindDirection, Vector3.Angle (currentWindDirection, desiredWindDirection) * 0.0174532925f * (windUpdateTime / desiredTime), 1f);
+			// The turn allowed per frame grows with the elapsed share of the interval. E.g. 40° still
+			// apart at half time allows up to 20° this frame.
+			currentWindDirection = Vector3.RotateTowards(currentWindDirection, desiredWindDirection, Vector3.Angle (currentWindDirection, desiredWindDirection) * Mathf.Deg2Rad * (windUpdateTime / desiredTime), 1f);
 			// Eases toward the target. Each frame closes rate*dt of the gap, e.g. rate 2 at dt
 			// 0.02 closes 4%.
 			currentWindSpeed += (desiredWindSpeed - currentWindSpeed) * windSpeedRate * Time.deltaTime;
@@ -84,7 +83,7 @@ public class Environment : Singleton<Environment> {
 	private void Direction () {
 		// Picks a random direction between the min and max directions, never outside the arc
 		// between them.
-		desiredWindDirection = Vector3.RotateTowards(windMinDirection.forward, windMaxDirection.forward, Random.Range(0f, Vector3.Angle(windMinDirection.forward, windMaxDirection.forward) * 0.0174532925f), 1f);
+		desiredWindDirection = Vector3.RotateTowards(windMinDirection.forward, windMaxDirection.forward, Random.Range(0f, Vector3.Angle(windMinDirection.forward, windMaxDirection.forward) * Mathf.Deg2Rad), 1f);
 	}
 
 	private void Blow () {

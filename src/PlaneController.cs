@@ -499,9 +499,9 @@ public class PlaneController : MonoBehaviour {
         }
 
         // release all attachments
-        int num = attachedControllers.Count;
+        int count = attachedControllers.Count;
         // Index 0 is used each time because every release shrinks the list.
-        for (int i = 0; i < num; i++) {
+        for (int i = 0; i < count; i++) {
             // releases down
             ReleaseAttachment(0);
         }
@@ -573,8 +573,8 @@ public class PlaneController : MonoBehaviour {
 
         bool ret = false;
 
-        int num = attachedControllers.Count;
-        for (int i = 0; i < num && !ret; i++) {
+        int count = attachedControllers.Count;
+        for (int i = 0; i < count && !ret; i++) {
 
             if (attachedControllers.Count > index) {
 

@@ -23,8 +23,8 @@ public class PlaneCreator : Singleton<PlaneCreator> {
 
     void CopyTemplate(ref JSONNode node, JSONNode template) {
 
-        int num = template.Count;
-        for (int i = 0; i < num; i++) {
+        int count = template.Count;
+        for (int i = 0; i < count; i++) {
 
             string key = template.AsObject.Key(i);
 
@@ -117,8 +117,8 @@ public class PlaneCreator : Singleton<PlaneCreator> {
 
     void CreateChildren(GameObject plane, GameObject parent, JSONNode node) {
 
-        int num = node.Count;
-        for (int i = 0; i < num; i++) {
+        int count = node.Count;
+        for (int i = 0; i < count; i++) {
 
             // The part type comes from a substring of the key, tested in this order. The rest of
             // the key becomes the object name, so "wing left aileron" names a part "left aileron",
@@ -219,8 +219,8 @@ public class PlaneCreator : Singleton<PlaneCreator> {
 
     void CreateTrails(GameObject plane, GameObject parent, JSONNode root) {
 
-        int num = root.Count;
-        for (int i = 0; i < num; i++) {
+        int count = root.Count;
+        for (int i = 0; i < count; i++) {
 
             JSONNode node = root[i];
 

@@ -65,9 +65,9 @@ public class PlaneLoader : Singleton<PlaneLoader> {
         string jsonString = spawnText.text;
         JSONNode root = JSONNode.Parse(jsonString);
 
-        int num = root.Count;
-        spawnPoints = new SpawnPoint[num];
-        for (int i = 0; i < num; i++) {
+        int count = root.Count;
+        spawnPoints = new SpawnPoint[count];
+        for (int i = 0; i < count; i++) {
 
             SpawnPoint p = new SpawnPoint();
             p.position = new Vector3(root[i]["pos"][0].AsFloat, root[i]["pos"][1].AsFloat, root[i]["pos"][2].AsFloat);
