@@ -261,12 +261,12 @@ public class PlaneController : MonoBehaviour {
             // the remaining angle snaps to zero instead of overshooting, so at zero the result
             // stays 0 whatever Mathf.Sign returns. For example, speed 10 at 0.02 s steps 0.4 per
             // frame, and an angle of 0.3 goes straight to 0.
-            float delta2 = -Mathf.Sign(currentYaw) * yawSpeed * 2.0f * Time.deltaTime;
+            float recentreStep = -Mathf.Sign(currentYaw) * yawSpeed * 2.0f * Time.deltaTime;
 
-            if (Mathf.Abs(delta2) > Mathf.Abs(currentYaw))
-                delta2 = -currentYaw;
+            if (Mathf.Abs(recentreStep) > Mathf.Abs(currentYaw))
+                recentreStep = -currentYaw;
 
-            deltaYaw = delta2;
+            deltaYaw = recentreStep;
 
         }
         currentYaw = Mathf.Clamp(currentYaw + deltaYaw, -maxYaw, maxYaw);
@@ -307,12 +307,12 @@ public class PlaneController : MonoBehaviour {
             deltaRoll = (rollDir * rollSpeed * Time.deltaTime);
         } else {
 
-            float delta2 = -Mathf.Sign(currentRoll) * rollSpeed * 2.0f * Time.deltaTime;
+            float recentreStep = -Mathf.Sign(currentRoll) * rollSpeed * 2.0f * Time.deltaTime;
 
-            if (Mathf.Abs(delta2) > Mathf.Abs(currentRoll))
-                delta2 = -currentRoll;
+            if (Mathf.Abs(recentreStep) > Mathf.Abs(currentRoll))
+                recentreStep = -currentRoll;
 
-            deltaRoll = delta2;
+            deltaRoll = recentreStep;
 
         }
         currentRoll = Mathf.Clamp(currentRoll + deltaRoll, -maxRoll, maxRoll);
