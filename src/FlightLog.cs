@@ -22,9 +22,8 @@ public class FlightLog : MonoBehaviour {
 	}
 	
 	private void OnDestroy () {
-		if (writer != null) {
-			writer.Close ();
-		}
+		// Destroyed without quitting, e.g. on a level change: close the log the same way.
+		OnApplicationQuit ();
 	}
 	
 	private void Update () {
